@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class Bullet : MonoBehaviour
+{
+    public float timeToLive = 2;
+    public float speed = 5;
+    public float damageAmount;
+
+    public float aerodynamics = 1;
+
+    private Vector3 lastPosition;
+
+    private bool firstRun = true;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        Rigidbody rb = GetComponent<Rigidbody>();
+        if (rb == null)
+        {
+            rb = gameObject.AddComponent<Rigidbody>();
+        }
+        // Velocity is set only once and gravity is off, so the bullet flies straight until it hits
+        // something or timeToLive runs out.
+        rb.useGravity = false;
+
+        rb.linearVelocity = transform.forward * speed;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        timeToLive -= Time.deltaTime;
+        if (timeToLive <= 0)
+        {
+            Destroy(gameObject);
+        }
+    }
+    void FixedUpdate()
+    {
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        var cartBlock = collision.collider.gameObject.GetComponent<BlockComponent>();
+        if (cartBlock == null)
+        {
+            // The collider that was hit may belong to a child of the block, so search upward. The
+            // bullet is destroyed on any collision, whether it did damage or not.
+            cartBlock = collision.collider.gameObject.GetComponentInParent<BlockComponent>();
+        }
+        if (cartBlock != null)
+        {
+            cartBlock.ApplyDamage(damageAmount);
+        }
+        Destroy(gameObject);
+    }
+}
