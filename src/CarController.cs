@@ -83,7 +83,7 @@ public class CarController : MonoBehaviour
 
     /// <summary>
     /// Runs every frame while rolled over, cutting throttle and holding the brakes. Pressing F
-    /// zeroes velocity, sets the car upright and restores the spawn y and z, keeping the current x.
+    /// zeroes velocity, sets the car upright and restores the spawn y, keeping the current x and z.
     /// </summary>
     void DoFlip()
     {
@@ -94,7 +94,7 @@ public class CarController : MonoBehaviour
         {
             carRigidBody.linearVelocity = Vector3.zero;
             transform.rotation = Quaternion.identity;
-            transform.position = new Vector3(transform.position.x, originalPosition.y, originalPosition.z);
+            transform.position = new Vector3(transform.position.x, originalPosition.y, transform.position.z);
         }
 
     }
@@ -128,12 +128,12 @@ public class CarController : MonoBehaviour
 
         float antiRoll = (hitLeft - hitRight) * AntiRoll;
 
-        // Force is applied only at a rear wheel that has lost ground contact.
-        if (!wasTouched)
+        // Force is applied only at a rear wheel that touches the ground.
+        if (wasTouched)
         {
             carRigidBody.AddForceAtPosition(rearLeftWheelCollider.transform.up * -antiRoll, rearLeftWheelCollider.transform.position);
         }
-        if (!wasTouchedRight)
+        if (wasTouchedRight)
         {
             carRigidBody.AddForceAtPosition(rearRightWheelCollider.transform.up * -antiRoll, rearRightWheelCollider.transform.position);
         }

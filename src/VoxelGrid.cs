@@ -42,8 +42,8 @@ public class VoxelGrid : MonoBehaviour
         if (init) return;
 
         grid = new Voxel[width, width, width];
-        // With width 51 the centre is (26,26,26), one cell past the true middle at 25.
-        center = new Vector3Int(width / 2 + 1, width / 2 + 1, width / 2 + 1);
+        // With width 51 the centre is (25,25,25), the middle cell.
+        center = new Vector3Int(width / 2, width / 2, width / 2);
 
 
         for (int x = 0; x < width; x++)
@@ -446,7 +446,7 @@ public class VoxelGrid : MonoBehaviour
 
         if (rotation == 2)
         {
-            return new Vector3Int(-vector.x,vector.y,vector.z);
+            return new Vector3Int(-vector.x,vector.y,-vector.z);
         }
 
         if (rotation == 3)
