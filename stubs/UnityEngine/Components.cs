@@ -90,7 +90,6 @@ namespace UnityEngine
     {
         Logarithmic,
         Linear,
-        Custom,
     }
 
     /// <summary>Plays nothing aloud: a clip that does not loop counts as playing until its length has passed.</summary>

@@ -34,7 +34,6 @@ namespace UnityEngine
             root.gameObject.SetPersistent(true);
         }
 
-        public static GameObject Instantiate(GameObject original) => Clone(original, null, false, default, default);
         public static GameObject Instantiate(GameObject original, Transform parent) => Clone(original, parent, false, default, default);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent) =>
@@ -274,9 +273,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
         public Transform Find(string name) => children.FirstOrDefault(c => c.gameObject.name == name);
         public Vector3 InverseTransformPoint(Vector3 point) => Quaternion.Inverse(rotation) * (point - position);
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
