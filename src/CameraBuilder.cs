@@ -108,8 +108,10 @@ public class CameraBuilder : MonoBehaviour
     /// </summary>
     private void OnRemove(InputAction.CallbackContext context)
     {
-        if (grid == null || !InGrid(TargetCell())) return;
-        Vector3Int root = grid.GetParentBlock(TargetCell());
+        if (grid == null) return;
+        Vector3Int cell = TargetCell();
+        if (!InGrid(cell)) return;
+        Vector3Int root = grid.GetParentBlock(cell);
         if (grid.GetVoxelAt(root).type > 0 && root != grid.center)
         {
             BlockComponent block = grid.GetVoxelAt(root).gameObject.GetComponent<BlockComponent>();

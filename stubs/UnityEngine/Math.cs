@@ -81,18 +81,18 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float angle = Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1, 1)) * Mathf.Rad2Deg;
-            return angle * Mathf.Sign(Dot(axis, Cross(from, to)));
-        }
+        /// <summary>The angle between the directions, in radians.</summary>
+        internal static float Radians(Vector3 from, Vector3 to) => Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1, 1));
+
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) =>
+            Radians(from, to) * Mathf.Rad2Deg * Mathf.Sign(Dot(axis, Cross(from, to)));
 
         /// <summary>Turns the direction by angle and moves the length in a straight line.</summary>
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
             float lengthA = a.magnitude, lengthB = b.magnitude;
-            float angle = Mathf.Acos(Mathf.Clamp(Dot(a.normalized, b.normalized), -1, 1));
+            float angle = Radians(a, b);
             if (lengthA < 1e-5f || lengthB < 1e-5f || MathF.Sin(angle) < 1e-5f)
             {
                 return a + (b - a) * t;
@@ -130,13 +130,12 @@ namespace UnityEngine
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
             Vector3 axis = Vector3.Cross(from, to);
-            float dot = Vector3.Dot(from.normalized, to.normalized);
             if (axis.magnitude < 1e-6f)
             {
                 Vector3 side = Vector3.Cross(from, Mathf.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up);
-                return dot > 0 ? identity : AngleAxis(180, side);
+                return Vector3.Dot(from, to) > 0 ? identity : AngleAxis(180, side);
             }
-            return AngleAxis(Mathf.Acos(Mathf.Clamp(dot, -1, 1)) * Mathf.Rad2Deg, axis);
+            return AngleAxis(Vector3.Radians(from, to) * Mathf.Rad2Deg, axis);
         }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) =>
