@@ -97,6 +97,28 @@ public static class Program
         return "clicked " + typeName + "." + methodName;
     }
 
+    // CameraBuilder keeps its preview to itself; on screen it is plain to see.
+    static readonly FieldInfo previewField = typeof(CameraBuilder).GetField("preview", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    /// <summary>The car's root blocks counted by type name, in type order.</summary>
+    static string Blocks(VoxelGrid grid)
+    {
+        var counts = new int[VoxelManager.instance.voxelTypes.Length];
+        for (int x = 0; x < grid.width; x++)
+        {
+            for (int y = 0; y < grid.width; y++)
+            {
+                for (int z = 0; z < grid.width; z++)
+                {
+                    int type = grid.GetVoxelAt(new Vector3Int(x, y, z)).type;
+                    if (type > 0) counts[type]++;
+                }
+            }
+        }
+        return string.Join(", ", counts.Select((count, type) => (count, type)).Where(c => c.count > 0)
+            .Select(c => VoxelManager.instance.voxelTypes[c.type].name + " " + c.count));
+    }
+
     /// <summary>What the screen and the speakers would give.</summary>
     static string Show()
     {
@@ -106,7 +128,7 @@ public static class Program
             Transform parent = go.transform.parent;
             if (go.tag == "Player" || go.tag == "Enemy")
             {
-                lines.Add(go.tag + " " + go.name + " at " + go.transform.position);
+                lines.Add(go.tag + " " + go.name + " at " + go.transform.position + ": " + Blocks(go.GetComponent<VoxelGrid>()));
             }
             else if (go.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI text)
             {
@@ -123,6 +145,10 @@ public static class Program
             else if (parent != null && parent.parent == null && parent.gameObject.name == "Canvas")
             {
                 lines.Add("panel " + go.name);
+            }
+            if (go.GetComponent<CameraBuilder>() is CameraBuilder builder && previewField.GetValue(builder) is GameObject preview && preview)
+            {
+                lines.Add("preview " + preview.name + " at " + preview.transform.localPosition);
             }
             foreach (AudioSource source in go.GetComponents<AudioSource>().Where(s => s.isPlaying))
             {
