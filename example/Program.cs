@@ -103,20 +103,10 @@ public static class Program
     /// <summary>The car's root blocks counted by type name, in type order.</summary>
     static string Blocks(VoxelGrid grid)
     {
-        var counts = new int[VoxelManager.instance.voxelTypes.Length];
-        for (int x = 0; x < grid.width; x++)
-        {
-            for (int y = 0; y < grid.width; y++)
-            {
-                for (int z = 0; z < grid.width; z++)
-                {
-                    int type = grid.GetVoxelAt(new Vector3Int(x, y, z)).type;
-                    if (type > 0) counts[type]++;
-                }
-            }
-        }
-        return string.Join(", ", counts.Select((count, type) => (count, type)).Where(c => c.count > 0)
-            .Select(c => VoxelManager.instance.voxelTypes[c.type].name + " " + c.count));
+        // The game's own record of a car holds one x,y,z,type,variant entry for each root block.
+        return string.Join(", ", TemplateManager.CreateTemplateFromGrid(grid).Split(':', StringSplitOptions.RemoveEmptyEntries)
+            .GroupBy(entry => int.Parse(entry.Split(',')[3])).OrderBy(g => g.Key)
+            .Select(g => VoxelManager.instance.voxelTypes[g.Key].name + " " + g.Count()));
     }
 
     /// <summary>What the screen and the speakers would give.</summary>
