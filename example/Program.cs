@@ -77,7 +77,7 @@ public static class Program
                 Host.Frame();
                 return words[1] + " at " + slider.value.ToString("F2", CultureInfo.InvariantCulture);
             case "wait" when words.Length == 2:
-                for (int i = 0; i < Math.Round(Number(words[1]) / Host.frameTime) && !Host.quit; i++) Host.Frame();
+                Host.Run(Number(words[1]));
                 return "waited " + words[1] + " s";
             case "show" when words.Length == 1:
                 return Show();
