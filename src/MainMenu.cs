@@ -56,6 +56,6 @@ public class MainMenu : MonoBehaviour
         if(soundSlider) 
         AudioManager.soundVolume = soundSlider.value;
         if(musicSlider) 
-        AudioManager.musicVolume = musicSlider.value;
+        AudioManager.Instance.SetMusicVolume(musicSlider.value);
     }
 }

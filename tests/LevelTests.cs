@@ -41,6 +41,7 @@ public class LevelTests
         menu.soundSlider.value = 0.6f;
         Host.Frame();
         Assert.Equal(0.3f, AudioManager.musicVolume);
+        Assert.Equal(0.3f, Assert.Single(Game.Playing("Menu")).volume);
         Assert.Equal(0.6f, AudioManager.soundVolume);
     }
 
