@@ -207,6 +207,7 @@ public class AudioManager : MonoBehaviour
         }
 
         audioSource.transform.parent = transform;
+        audioSource.transform.position = parent.position;
 
         s.source.clip = s.sound.clip;
         s.source.volume = s.sound.volume * soundVolume;
@@ -290,7 +291,7 @@ public class AudioManager : MonoBehaviour
     public void PlayMusic(int index, bool fade=false)
     {
         //Already playing this
-        if (index == currentIndex && index != 0)
+        if (index == currentIndex)
         {
             return;
         }

@@ -49,7 +49,9 @@ public class Bullet : MonoBehaviour
             // bullet is destroyed on any collision, whether it did damage or not.
             cartBlock = collision.collider.gameObject.GetComponentInParent<BlockComponent>();
         }
-        if (cartBlock != null)
+        // A block hit on its own collider by a Bullet-tagged bullet takes the damage in its own
+        // OnCollisionEnter, so it is not applied twice.
+        if (cartBlock != null && (cartBlock.gameObject != collision.collider.gameObject || tag != "Bullet"))
         {
             cartBlock.ApplyDamage(damageAmount);
         }

@@ -32,6 +32,11 @@ public class CameraModeController : MonoBehaviour
 
     private void OnSwitch(InputAction.CallbackContext obj)
     {
+        // Nothing to switch until Update has found the player's input.
+        if (input == null)
+        {
+            return;
+        }
        // Toggles to whichever mode is not active. The map names must match the action maps in the
        // PlayerInput asset.
        if (buildMode.isActiveAndEnabled)

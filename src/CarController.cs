@@ -135,7 +135,7 @@ public class CarController : MonoBehaviour
         }
         if (wasTouchedRight)
         {
-            carRigidBody.AddForceAtPosition(rearRightWheelCollider.transform.up * -antiRoll, rearRightWheelCollider.transform.position);
+            carRigidBody.AddForceAtPosition(rearRightWheelCollider.transform.up * antiRoll, rearRightWheelCollider.transform.position);
         }
     }
 

@@ -33,6 +33,15 @@ public class GameTimer : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        if(skipButtons != null) {
+            foreach(InputActionReference button in skipButtons) {
+                button.action.started -= OnSkip;
+            }
+        }
+    }
+
     /// <summary>
     /// Unsubscribes from every button on the first press, so a skip can only fire once.
     /// </summary>

@@ -194,7 +194,7 @@ public class VoxelCarController : MonoBehaviour
     /// </summary>
     bool getLeftWheelGroundHit(out WheelHit hit, out WheelCollider wc) {
         foreach(WheelCollider w in leftWheelColliders) {
-            if(w.GetGroundHit(out hit)) {
+            if(w != null && !w.IsDestroyed() && w.GetGroundHit(out hit)) {
                 wc = w;
                 return true;
             }
@@ -206,7 +206,7 @@ public class VoxelCarController : MonoBehaviour
 
     bool getRightWheelGroundHit(out WheelHit hit, out WheelCollider wc) {
         foreach(WheelCollider w in rightWheelColliders) {
-            if(w.GetGroundHit(out hit)) {
+            if(w != null && !w.IsDestroyed() && w.GetGroundHit(out hit)) {
                 wc = w;
                 return true;
             }
@@ -275,7 +275,7 @@ public class VoxelCarController : MonoBehaviour
     }
 
     /// <summary>
-    /// Pushes down the more compressed side and up the other, in proportion to the difference in
+    /// Pushes up the more compressed side and down the other, in proportion to the difference in
     /// suspension travel. Travel is 1.0 for an ungrounded side, treated as fully extended, and only
     /// the first grounded wheel on each side is used.
     /// </summary>
@@ -308,7 +308,7 @@ public class VoxelCarController : MonoBehaviour
         
         if(groundedL) carRigidBody.AddForceAtPosition(wheelColliderL.transform.up * -antiRollForce,
                wheelColliderL.transform.position);
-        if (groundedR) carRigidBody.AddForceAtPosition(wheelColliderR.transform.up * -antiRollForce,
+        if (groundedR) carRigidBody.AddForceAtPosition(wheelColliderR.transform.up * antiRollForce,
                wheelColliderR.transform.position);
         
         
@@ -321,7 +321,10 @@ public class VoxelCarController : MonoBehaviour
     void CheckForRollover() {
         rolledOver = false;
 
-        if(!allWheelsOffGround()) return;
+        if(!allWheelsOffGround()) {
+            flipDelayElapsed = 0.0f;
+            return;
+        }
 
         // Angle in radians between the car's up and world up. 0 means upright and pi means fully
         // upside down.

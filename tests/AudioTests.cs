@@ -48,6 +48,9 @@ public class AudioTests
         Game.Load("MainMenu");
         AudioManager audio = AudioManager.Instance;
         AudioSource[] tracks = audio.gameObject.GetComponents<AudioSource>();
+        audio.PlayMusic("Menu", true);
+        Host.Run(audio.fadeTime / 2);
+        Assert.Equal(1, tracks[0].volume);
         audio.PlayMusic("Battle", true);
         Host.Run(audio.fadeTime / 2);
         Assert.Equal(0.5f, tracks[0].volume, 1);

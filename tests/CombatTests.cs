@@ -48,6 +48,16 @@ public class CombatTests
         Assert.Equal(10 - bullet.damageAmount, wheel.hp);
         Host.Frame();
         Assert.False(bullet);
+
+        // A block with its own collider hears the hit as well as the bullet.
+        Game.PlayerGrid.guns[0].delayElapsed = 1;
+        Game.PlayerGrid.guns[0].DoFire();
+        bullet = Assert.Single(Bullets());
+        BlockComponent body = Game.Block<BlockComponent>(Game.PlayerGrid, 0, 0, 0);
+        float hp = body.hp;
+        Host.Send(bullet, "OnCollisionEnter", new Collision { collider = body.gameObject.AddComponent<SphereCollider>() });
+        Host.Send(body, "OnCollisionEnter", new Collision { collider = bullet.gameObject.AddComponent<SphereCollider>() });
+        Assert.Equal(hp - bullet.damageAmount, body.hp);
     }
 
     [Fact]

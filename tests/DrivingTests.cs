@@ -116,11 +116,45 @@ public class DrivingTests
         Game.Near(new Vector3(5, 5, 5), player.transform.position);
         Game.Near(Vector3.up, player.transform.up);
         player.GetComponent<Rigidbody>().linearVelocity = new Vector3(1, 2, 3);
+        Wheel(Game.PlayerGrid, 1, 1).isGrounded = true;
         Host.Run(1.6f);
         Game.Near(new Vector3(5, 1, 5), player.transform.position);
         Assert.Equal(Vector3.zero, player.GetComponent<Rigidbody>().linearVelocity);
         Assert.False(panel.activeSelf);
         Game.Near(Vector3.up, enemy.transform.up);
+
+        // Landed on its wheels, then tipped in the air: the delay starts again.
+        Wheel(Game.PlayerGrid, 1, 1).isGrounded = false;
+        player.transform.rotation = Quaternion.Euler(0, 0, 45);
+        Host.Run(0.1f);
+        Assert.False(panel.activeSelf);
+    }
+
+    [Fact]
+    public void AntiRollPushesUpTheCompressedSideAndSkipsAWheelShotOff()
+    {
+        Game.Load("GameScene");
+        VoxelGrid grid = Game.PlayerGrid;
+        grid.GetComponent<VoxelCarController>().hasAntiRoll = true;
+        WheelCollider Grounded(int x, int z, float depth)
+        {
+            WheelCollider wheel = Wheel(grid, x, z);
+            wheel.isGrounded = true;
+            wheel.groundHit = new WheelHit { point = wheel.transform.position + new Vector3(0, -depth, 0) };
+            return wheel;
+        }
+        Grounded(-1, 1, 0.6f);
+        WheelCollider rearLeft = Grounded(-1, -1, 0.8f);
+        WheelCollider frontRight = Grounded(1, 1, 0.6f);
+        Game.Block<BCWheel>(grid, -1, 0, 1).ApplyDamage(100);
+        Host.Frame();
+        grid.rigidbody.forces.Clear();
+        Host.Frame();
+        Assert.Equal(2, grid.rigidbody.forces.Count);
+        Game.Near(rearLeft.transform.position, grid.rigidbody.forces[0].position);
+        Assert.True(grid.rigidbody.forces[0].force.y < 0);
+        Game.Near(frontRight.transform.position, grid.rigidbody.forces[1].position);
+        Assert.True(grid.rigidbody.forces[1].force.y > 0);
     }
 
     static CarController FourWheelCar()
@@ -195,5 +229,14 @@ public class DrivingTests
         wheel.groundHit = new WheelHit { point = wheel.transform.position + new Vector3(0, -0.6f, 0) };
         Host.Frame();
         Game.Near(wheel.transform.position, Assert.Single(car.carRigidBody.forces).position);
+        Assert.True(car.carRigidBody.forces[0].force.y > 0);
+
+        car.carRigidBody.forces.Clear();
+        wheel.isGrounded = false;
+        wheel = car.rearRightWheelCollider;
+        wheel.isGrounded = true;
+        wheel.groundHit = new WheelHit { point = wheel.transform.position + new Vector3(0, -0.6f, 0) };
+        Host.Frame();
+        Assert.True(Assert.Single(car.carRigidBody.forces).force.y > 0);
     }
 }

@@ -112,6 +112,13 @@ public class LevelTests
         Game.Load("EditorScene");
         Game.Press("Driving", "Skip");
         Assert.Equal("GameScene", Host.scene);
+
+        // A build level left without a skip leaves no handler behind.
+        Game.Load("EditorScene");
+        Game.Find<MenuButtons>().MainMenu();
+        Host.Frame();
+        Game.Press("Driving", "Skip");
+        Assert.Equal("MainMenu", Host.scene);
     }
 
     [Fact]
