@@ -42,18 +42,18 @@ public class Bullet : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        var cartBlock = collision.collider.gameObject.GetComponent<BlockComponent>();
-        if (cartBlock == null)
+        var carBlock = collision.collider.gameObject.GetComponent<BlockComponent>();
+        if (carBlock == null)
         {
             // The collider that was hit may belong to a child of the block, so search upward. The
             // bullet is destroyed on any collision, whether it did damage or not.
-            cartBlock = collision.collider.gameObject.GetComponentInParent<BlockComponent>();
+            carBlock = collision.collider.gameObject.GetComponentInParent<BlockComponent>();
         }
         // A block hit on its own collider by a Bullet-tagged bullet takes the damage in its own
         // OnCollisionEnter, so it is not applied twice.
-        if (cartBlock != null && (cartBlock.gameObject != collision.collider.gameObject || tag != "Bullet"))
+        if (carBlock != null && (carBlock.gameObject != collision.collider.gameObject || tag != "Bullet"))
         {
-            cartBlock.ApplyDamage(damageAmount);
+            carBlock.ApplyDamage(damageAmount);
         }
         Destroy(gameObject);
     }

@@ -34,7 +34,7 @@ public class CarController : MonoBehaviour
     public Transform rearRightWheelTransform;
 
     float currentVelocity = 0;
-    float lastFrameVelovity;
+    float lastFrameVelocity;
 
     private float horizontalInput;
     private float verticalInput;
@@ -77,8 +77,8 @@ public class CarController : MonoBehaviour
         currentVelocity = carRigidBody.linearVelocity.magnitude;
         // Change in speed per fixed step, divided by g. Example: going from 10 to 10.2 m/s over
         // 0.02 s gives 0.2 / (0.02 × 9.81) ≈ 1.02. The value is negative while slowing down.
-        Gforce = (currentVelocity - lastFrameVelovity) / (Time.deltaTime * Physics.gravity.magnitude);
-        lastFrameVelovity = currentVelocity;
+        Gforce = (currentVelocity - lastFrameVelocity) / (Time.deltaTime * Physics.gravity.magnitude);
+        lastFrameVelocity = currentVelocity;
     }
 
     /// <summary>

@@ -59,16 +59,15 @@ public class GameTimer : MonoBehaviour
     {
         if(!gameOver) {
             gameTime -= Time.deltaTime;
-            // Despite the names, seconds holds whole minutes and minutes holds remaining seconds,
-            // e.g. 125.4 s shows as 2:05.
-            int seconds = Mathf.FloorToInt(gameTime/60);
-            int minutes = Mathf.FloorToInt(gameTime%60);
+            // 125.4 s shows as 2:05.
+            int minutes = Mathf.FloorToInt(gameTime/60);
+            int seconds = Mathf.FloorToInt(gameTime%60);
             if(gameTime > 0)
             {
-                if(minutes < 10){
-                    text.text = seconds.ToString() + ":0" + minutes.ToString();
+                if(seconds < 10){
+                    text.text = minutes.ToString() + ":0" + seconds.ToString();
                 } else{
-                    text.text = seconds.ToString() + ":" + minutes.ToString();
+                    text.text = minutes.ToString() + ":" + seconds.ToString();
                 }
             } else {
                 text.text = "Next Level...";
