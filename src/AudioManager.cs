@@ -260,17 +260,14 @@ public class AudioManager : MonoBehaviour
             return;
         }
 
-        SoundInstance s = new SoundInstance();
-        s.sound = soundFile;
-
         // ExpiringAudioPrefab must carry an AudioSource. The instance is not tracked or pooled
         // here.
         var a = Instantiate(ExpiringAudioPrefab, transform.position, Quaternion.identity);
         AudioSource audioSource = a.GetComponent<AudioSource>();
 
-        audioSource.clip = s.sound.clip;
-        audioSource.volume = s.sound.volume * soundVolume * 1.2f;
-        audioSource.loop = s.sound.loops;
+        audioSource.clip = soundFile.clip;
+        audioSource.volume = soundFile.volume * soundVolume * 1.2f;
+        audioSource.loop = soundFile.loops;
         audioSource.Play();
     }
 

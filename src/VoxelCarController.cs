@@ -226,14 +226,11 @@ public class VoxelCarController : MonoBehaviour
         phaseElapsedTime += Time.deltaTime;
         switch(flipPhase) {
             case 0:
-                Vector3 position = Vector3.Slerp(originalPosition, topPosition, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
-                Quaternion rotation = Quaternion.Slerp(originalRotation, Quaternion.identity, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
-                gameObject.transform.position = position;
-                gameObject.transform.rotation = rotation;
+                gameObject.transform.position = Vector3.Slerp(originalPosition, topPosition, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
+                gameObject.transform.rotation = Quaternion.Slerp(originalRotation, Quaternion.identity, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
                 break;
             case 1:
-                Vector3 position2 = Vector3.Slerp(topPosition, originalPosition + Vector3.up, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
-                gameObject.transform.position = position2;
+                gameObject.transform.position = Vector3.Slerp(topPosition, originalPosition + Vector3.up, Mathf.Clamp (phaseElapsedTime / eachFlipPhaseTime, 0.0f, 1.0f));
                 gameObject.transform.rotation = Quaternion.identity;
                 break;
         }
